@@ -43,11 +43,11 @@ public class DamageNumberMgr : SingletonMono<DamageNumberMgr> {
 
   private GuiDamageNumber GetPool(int type) {
     for(int i = 0; i < m_damageNumberList.Count; i++) {
-      GuiDamageNumber damageNumber = m_damageNumberList[i];
+      GuiDamageNumber pooled = m_damageNumberList[i];
       // Reuse needs both inactive and matching type; otherwise a new instance is made and the list
       // only grows.
-      if(!damageNumber.gameObject.activeSelf && damageNumber.Type == type) {
-        return damageNumber;
+      if(!pooled.gameObject.activeSelf && pooled.Type == type) {
+        return pooled;
       }
     }
 

@@ -394,7 +394,7 @@ public class GuiShop_GridItem : MonoBehaviour
         {
             // Size is a string so that gold amounts can exceed int range; luby parses it as int
             // instead.
-            Singleton<UserDataMgr>.Instance.Gold += new System.Numerics.BigInteger(m_shopData.Size);
+            Singleton<UserDataMgr>.Instance.Gold += System.Numerics.BigInteger.Parse(m_shopData.Size);
         }
         else if (m_shopData.Type == TableShop.ERewardType.Luby)
         {
@@ -428,7 +428,7 @@ public class GuiShop_GridItem : MonoBehaviour
 
 			// 코스튬 파워에 따른 추가 보상
 			System.Numerics.BigInteger rewardAdd = Func.GetCostumeRewardAds(m_shopData.Size);
-			Singleton<UserDataMgr>.Instance.Gold += (new System.Numerics.BigInteger(m_shopData.Size) + rewardAdd);
+			Singleton<UserDataMgr>.Instance.Gold += (System.Numerics.BigInteger.Parse(m_shopData.Size) + rewardAdd);
 		}
 		else if (m_shopData.Type == TableShop.ERewardType.Luby)
 		{

@@ -42,9 +42,9 @@ public class HpMgr : SingletonMono<HpMgr> {
 
   private GuiHp GetPool(int type) {
     for(int i = 0; i < m_hpList.Count; i++) {
-      GuiHp hp = m_hpList[i];
-      if(!hp.gameObject.activeSelf && hp.Type == type) {
-        return hp;
+      GuiHp pooled = m_hpList[i];
+      if(!pooled.gameObject.activeSelf && pooled.Type == type) {
+        return pooled;
       }
     }
 

@@ -452,7 +452,7 @@ public class Monster : Unit
                         Vector3 startPos = m_effectList[m_attackName].transform.position;
 
                         // shot 실행
-                        if (shotData.Type == Shot.EType.Linear)
+                        if (shotData.Type == Shot.EType.Line)
                         {
                             SingletonMono<ShotMgr>.Instance.Play(shotData, this, startPos, transform.position);
                         }
@@ -720,9 +720,9 @@ public class Monster : Unit
     void OnTriggerEnter(Collider other)
     {
         // 월드 충돌, 몬스터 충돌
-        var layer = LayerMask.NameToLayer("World");
-        layer |= LayerMask.NameToLayer("Collider");
-        if ((other.gameObject.layer & layer) != 0)
+        var layer = 1 << LayerMask.NameToLayer("World");
+        layer |= 1 << LayerMask.NameToLayer("Collider");
+        if (((1 << other.gameObject.layer) & layer) != 0)
         {
             return;
         }

@@ -9,6 +9,12 @@ public class TableMission : ScriptableObject
 ///////////////////////////////////////////////////////////
 // define
 
+	// Mission indices (TableMission.Param.Index).
+	public enum EType
+	{
+		Rebirth = 0, MonsterKill = 2, FloorClear = 3, LevelUp = 4, ItemUp = 5, SkillUp = 6
+	}
+
 	[System.Serializable]
 	public class Param
 	{

@@ -1,0 +1,8 @@
+/// <summary>
+/// Stages StageMgr.ChangeStage can load.
+/// </summary>
+public enum EStage
+{
+	Title,
+	Game,
+}

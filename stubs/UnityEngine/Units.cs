@@ -1,0 +1,211 @@
+// Stand-in for Unity's unit drivers: NavMeshAgent (straight-line pathing), legacy Animation and Animator.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class NavMeshAgent : Behaviour
+	{
+		public float speed = 3.5f;
+		public float stoppingDistance;
+		public float angularSpeed = 120f;
+		public float acceleration = 8f;
+		public bool updateRotation = true;
+		public bool isStopped;
+
+		[NonSerialized] Vector3 m_destination;
+		[NonSerialized] bool m_hasPath;
+		// The last frame the agent was running; a gap means it was switched off, which drops its path.
+		[NonSerialized] int m_lastFrame = -1;
+
+		public Vector3 velocity { get; private set; }
+		public bool hasPath => m_hasPath;
+		public Vector3 destination { get { return m_hasPath ? m_destination : transform.position; } set { SetDestination(value); } }
+		public float remainingDistance => m_hasPath ? Vector3.Distance(transform.position, m_destination) : 0f;
+
+		// Unity refuses a path on an agent that is switched off.
+		public bool SetDestination(Vector3 target)
+		{
+			if (!isActiveAndEnabled)
+			{
+				return false;
+			}
+			m_destination = target;
+			m_hasPath = true;
+			m_lastFrame = Engine.FrameCount;
+			return true;
+		}
+
+		public void ResetPath() { m_hasPath = false; velocity = Vector3.zero; }
+
+		// Walks a straight line to the destination, facing the way it goes, and lands on it exactly.
+		internal override void EngineUpdate()
+		{
+			velocity = Vector3.zero;
+			if (m_lastFrame < Engine.FrameCount - 1)
+			{
+				m_hasPath = false;
+			}
+			m_lastFrame = Engine.FrameCount;
+			if (!m_hasPath || isStopped || Time.deltaTime <= 0f)
+			{
+				return;
+			}
+			Vector3 pos = transform.position, to = m_destination - pos;
+			float dist = to.magnitude, step = speed * Time.deltaTime;
+			if (dist <= stoppingDistance && stoppingDistance > 0f)
+			{
+				return;
+			}
+			Vector3 next = dist <= step ? m_destination : pos + to / dist * step;
+			velocity = (next - pos) / Time.deltaTime;
+			transform.position = next;
+			Vector3 flat = new Vector3(to.x, 0f, to.z);
+			if (updateRotation && flat.sqrMagnitude > 1e-8f)
+			{
+				transform.rotation = Quaternion.LookRotation(flat);
+			}
+		}
+	}
+
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
+
+	public class AnimationClip : Object
+	{
+		public float length { get; set; }
+		public WrapMode wrapMode { get; set; }
+	}
+
+	public class AnimationState
+	{
+		public string name { get; set; }
+		public AnimationClip clip { get; internal set; }
+		public float time { get; set; }
+		public float speed { get; set; } = 1f;
+		public float weight { get; set; }
+		public bool enabled { get; set; }
+		public WrapMode wrapMode { get; set; }
+		public float length => clip != null ? clip.length : 0f;
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+	}
+
+	public class Animation : Behaviour, IEnumerable
+	{
+		public AnimationClip clip;
+		public WrapMode wrapMode;
+		public AnimationCullingType cullingType;
+		List<AnimationState> m_states = new List<AnimationState>();
+
+		public AnimationState this[string name] => m_states.FirstOrDefault(s => s.name == name);
+		public bool isPlaying => m_states.Any(s => s.enabled);
+		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
+		public IEnumerator GetEnumerator() { return m_states.ToList().GetEnumerator(); }
+
+		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			AnimationState s = this[newName];
+			if (s == null)
+			{
+				s = new AnimationState { name = newName };
+				m_states.Add(s);
+			}
+			s.clip = clip;
+			s.wrapMode = clip.wrapMode;
+			s.time = 0f;
+		}
+
+		public bool Play() { return clip != null && Play(m_states.FirstOrDefault(s => s.clip == clip)?.name ?? ""); }
+
+		// Stops the others; a state that is already playing goes on without rewinding.
+		public bool Play(string animation)
+		{
+			AnimationState target = this[animation];
+			if (target == null)
+			{
+				Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
+				return false;
+			}
+			foreach (AnimationState s in m_states)
+			{
+				if (s != target)
+				{
+					s.enabled = false;
+					s.time = 0f;
+					s.weight = 0f;
+				}
+			}
+			target.enabled = true;
+			target.weight = 1f;
+			return true;
+		}
+
+		// No blending here: the fade ends at once.
+		public void CrossFade(string animation, float fadeLength = 0.3f) { Play(animation); }
+
+		public void Stop()
+		{
+			foreach (AnimationState s in m_states)
+			{
+				StopState(s);
+			}
+		}
+
+		public void Stop(string name) { AnimationState s = this[name]; if (s != null) StopState(s); }
+
+		static void StopState(AnimationState s) { s.enabled = false; s.time = 0f; s.weight = 0f; }
+
+		// Loop, ping-pong and clamp-forever states play on; once/clamp states stop at their length.
+		internal override void EngineUpdate()
+		{
+			foreach (AnimationState s in m_states)
+			{
+				if (!s.enabled)
+				{
+					continue;
+				}
+				s.time += Time.deltaTime * s.speed;
+				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
+				if ((mode == WrapMode.Once || mode == WrapMode.Default) && (s.speed >= 0f ? s.time >= s.length : s.time <= 0f))
+				{
+					StopState(s);
+				}
+			}
+		}
+	}
+
+	public class Animator : Behaviour
+	{
+		public float speed = 1f;
+		Dictionary<string, object> m_params = new Dictionary<string, object>();
+		string m_state = "";
+
+		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { m_state = stateName; }
+		public void CrossFade(string stateName, float transitionDuration, int layer = -1) { m_state = stateName; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(m_state); }
+		public void SetTrigger(string name) { m_params[name] = true; }
+		public void ResetTrigger(string name) { m_params[name] = false; }
+		public void SetBool(string name, bool value) { m_params[name] = value; }
+		public void SetFloat(string name, float value) { m_params[name] = value; }
+		public void SetInteger(string name, int value) { m_params[name] = value; }
+		public bool GetBool(string name) { return Get<bool>(name); }
+		public float GetFloat(string name) { return Get<float>(name); }
+		public int GetInteger(string name) { return Get<int>(name); }
+
+		T Get<T>(string name) { object v; return m_params.TryGetValue(name, out v) && v is T t ? t : default(T); }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		readonly string m_name;
+
+		internal AnimatorStateInfo(string name) { m_name = name; }
+
+		public bool IsName(string name) { return m_name == name; }
+	}
+}
