@@ -484,9 +484,9 @@ public class Player : Unit
             return;
         }
 
-        // monster atk * DamageRate at 0.8..1.2, minus defence, at least 1
+        // monster atk * DamageRate at 0.8..1.2, minus defence (hero and armour), at least 1
         float atk = Func.GetMonsterAtk(monster.MonsterData) * fsm.DamageRate;
-        int damage = Mathf.FloorToInt(UnityEngine.Random.Range(atk * 0.8f, atk * 1.2f)) - Func.GetPlayerDef(m_heroData);
+        int damage = Mathf.FloorToInt(UnityEngine.Random.Range(atk * 0.8f, atk * 1.2f)) - Func.GetPlayerDef(m_heroData) - Func.GetItemDef();
         damage = Mathf.Max(damage, 1);
 
         SingletonMono<DamageNumberMgr>.Instance.Play(this, damage);

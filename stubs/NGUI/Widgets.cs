@@ -73,6 +73,7 @@ public class UIToggle : MonoBehaviour
 	public int group = 0;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] private bool m_value;
+	bool m_started;
 
 	public UIToggle()
 	{
@@ -84,6 +85,12 @@ public class UIToggle : MonoBehaviour
 		get { return m_value; }
 		set
 		{
+			// As in NGUI, a value set before Start is only stored; Start applies it.
+			if (!m_started)
+			{
+				m_value = value;
+				return;
+			}
 			if (m_value == value)
 				return;
 			if (value && group != 0)
@@ -101,6 +108,14 @@ public class UIToggle : MonoBehaviour
 			EventDelegate.Execute(onChange);
 			current = prev;
 		}
+	}
+
+	void Start()
+	{
+		m_started = true;
+		bool v = m_value;
+		m_value = !v;
+		value = v;
 	}
 
 	public void OnClick()
