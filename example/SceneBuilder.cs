@@ -13,7 +13,9 @@ public static class SceneBuilder
 
 	static void Title()
 	{
-		MainCamera();
+		GameObject cam = MainCamera();
+		cam.AddComponent<TwirlEffect>().shader = Shader.Find("Hidden/Twirl Effect");
+		cam.AddComponent<VortexEffect>().shader = Shader.Find("Hidden/Vortex Effect");
 		GameObject stageObj = new GameObject("StageTitle");
 		stageObj.SetActive(false);
 		AudioSource bgm = stageObj.AddComponent<AudioSource>();
@@ -61,12 +63,13 @@ public static class SceneBuilder
 		UiBuilder.Menu.SetActive(true);
 	}
 
-	static void MainCamera()
+	static GameObject MainCamera()
 	{
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.transform.position = new Vector3(0f, 8f, -10f);
 		cam.transform.LookAt(Vector3.zero);
+		return cam;
 	}
 }

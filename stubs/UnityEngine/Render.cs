@@ -1,5 +1,6 @@
 // Stand-in for Unity's rendering and audio: renderers, materials, meshes, textures, particles, audio sources and cameras.
 using System;
+using System.Reflection;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -371,6 +372,18 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
+		}
+
+		// Each frame the rendered image passes through the image effects on the camera's object.
+		[NonSerialized] RenderTexture m_frame;
+		internal override void EngineUpdate()
+		{
+			if (m_frame == null) m_frame = new RenderTexture(pixelWidth, pixelHeight, 24);
+			foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+			{
+				MethodInfo m = mb.enabled ? mb.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+				if (m != null) m.Invoke(mb, new object[] { m_frame, m_frame });
+			}
 		}
 
 		// Starts on the near plane; an orthographic camera looks straight along its forward axis.
