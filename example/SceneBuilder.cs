@@ -59,6 +59,11 @@ public static class SceneBuilder
 		UiBuilder.Set(stage, "m_spawnList", spawnList);
 		UiBuilder.Set(stage, "m_playerSpawnList", playerSpawnList);
 		UiBuilder.BtnStart.SetActive(false);
+		// The HUD's way back to the title.
+		Transform title = UiBuilder.Menu.transform.Find("BtnTitle") ?? UiBuilder.Child(UiBuilder.Menu.transform, "BtnTitle").transform;
+		UIButton titleBtn = title.GetComponent<UIButton>() ?? title.gameObject.AddComponent<UIButton>();
+		titleBtn.onClick.Clear();
+		titleBtn.onClick.Add(new EventDelegate(SingletonMono<StageMgr>.Instance, "ChangeStage", EStage.Title));
 		stageObj.SetActive(true);
 		UiBuilder.Menu.SetActive(true);
 	}
