@@ -84,14 +84,14 @@ public class GuiStat_GridStat : MonoBehaviour
 			return;
 		}
 
-		// The charge is the flat Price, not the level-scaled amount shown in SetPrice.
-		if (Singleton<UserDataMgr>.Instance.m_db.userInfo.blueStone < m_statData.Price)
+		int price = (data.level + 1) * m_statData.Price;
+		if (Singleton<UserDataMgr>.Instance.m_db.userInfo.blueStone < price)
 		{
 			string title = SingletonMono<TableMgr>.Instance.m_tableText.GetText("shop_not_bluestone");
 			SingletonUi<GuiMsgBox>.Instance.Open(title, GuiMsgBox.EType.Ok);
 			return;
 		}
-		Singleton<UserDataMgr>.Instance.m_db.userInfo.blueStone -= m_statData.Price;
+		Singleton<UserDataMgr>.Instance.m_db.userInfo.blueStone -= price;
 
 		data.level++;
 

@@ -509,9 +509,7 @@ public class StageGame : StageBase
 
 	void OnFinishFadeIn_Rebirth()
 	{
-		// The reward is read before level and floor are reset.
-		int reward = Singleton<UserDataMgr>.Instance.GetRebirthReward();
-		Singleton<UserDataMgr>.Instance.m_db.userInfo.blueStone += reward;
+		// The reward was paid by GuiRebirth before the fade.
 		Singleton<UserDataMgr>.Instance.m_db.userInfo.level = 1;
 		Singleton<UserDataMgr>.Instance.m_db.userInfo.exp = 0;
 		Singleton<UserDataMgr>.Instance.m_db.dungeonData.floor = 1;

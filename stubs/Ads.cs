@@ -37,12 +37,23 @@ namespace UnityEngine.Advertisements
 			return isInitialized;
 		}
 
-		// The ad is watched at once and answers Finished.
+		// The ad is watched to the end; like the real one it answers on a later frame.
 		public static void Show(string placementId, ShowOptions options)
 		{
 			Debug.Log("[Advertisement] Show " + (placementId ?? "default") + ": Finished");
-			if (options != null && options.resultCallback != null)
-				options.resultCallback(ShowResult.Finished);
+			new GameObject("Advertisement").AddComponent<AdPlayer>().m_options = options;
+		}
+	}
+
+	class AdPlayer : MonoBehaviour
+	{
+		internal ShowOptions m_options;
+
+		void Update()
+		{
+			Destroy(gameObject);
+			if (m_options != null && m_options.resultCallback != null)
+				m_options.resultCallback(ShowResult.Finished);
 		}
 	}
 }
