@@ -211,7 +211,7 @@ namespace UnityEngine
 			try
 			{
 				object r = m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
-				if (r is IEnumerator e) StartCoroutine(mb, e, name);
+				if (r is IEnumerator e) StartCoroutine(mb, e);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -220,7 +220,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.gameObject.activeInHierarchy)
@@ -228,7 +228,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { m_owner = owner, m_methodName = methodName, m_routine = routine };
+			var co = new Coroutine { m_owner = owner };
 			co.m_stack.Push(routine);
 			s_coroutines.Add(co);
 			Advance(co);
@@ -316,11 +316,8 @@ namespace UnityEngine
 		public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
 		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
 		public static float time { get; internal set; }
-		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get { return Engine.FrameCount; } }
-		internal static void Advance() { time += deltaTime; unscaledTime += Engine.FrameTime; }
+		internal static void Advance() { time += deltaTime; }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }

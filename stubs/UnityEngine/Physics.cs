@@ -85,7 +85,6 @@ namespace UnityEngine
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 
 		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 
 		// A free body drifts with its velocity; there is no ground to fall on, so gravity is not applied.
 		internal override void EngineUpdate()
@@ -103,14 +102,12 @@ namespace UnityEngine
 		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
 		public GameObject gameObject => collider != null ? collider.gameObject : null;
 		public Transform transform => collider != null ? collider.transform : null;
-		public Vector3 relativeVelocity { get; internal set; }
 	}
 
 	public static class Physics
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = -1;
 
 		static HashSet<(Collider, Collider)> s_contacts = new HashSet<(Collider, Collider)>(new PairComparer());
 
@@ -242,20 +239,5 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
 
 		public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_names, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < s_names.Length ? s_names[layer] : "";
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int layer = NameToLayer(n);
-				if (layer >= 0)
-				{
-					mask |= 1 << layer;
-				}
-			}
-			return mask;
-		}
 	}
 }

@@ -75,11 +75,8 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-		public bool HasProperty(string name) { return m_floats.ContainsKey(name) || m_colors.ContainsKey(name) || m_textures.ContainsKey(name); }
 		public float GetFloat(string name) { float v; return m_floats.TryGetValue(name, out v) ? v : 0f; }
 		public void SetFloat(string name, float value) { m_floats[name] = value; }
-		public int GetInt(string name) { return (int)GetFloat(name); }
-		public void SetInt(string name, int value) { SetFloat(name, value); }
 		public Color GetColor(string name) { Color v; return m_colors.TryGetValue(name, out v) ? v : new Color(0f, 0f, 0f, 0f); }
 		public void SetColor(string name, Color value) { m_colors[name] = value; }
 		public Texture GetTexture(string name) { Texture v; return m_textures.TryGetValue(name, out v) ? v : null; }
@@ -181,7 +178,6 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh { get; set; }
 	}
 
 	public class ParticleSystem : Component
@@ -248,10 +244,9 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		[NonSerialized] bool m_playing;
 		[NonSerialized] bool m_started;
-		[NonSerialized] List<float> m_oneShots = new List<float>();
 
 		public float time { get; set; }
-		public bool isPlaying => isActiveAndEnabled && (m_playing || m_oneShots.Count > 0);
+		public bool isPlaying => isActiveAndEnabled && m_playing;
 
 		// A disabled source does not play, as in Unity.
 		public void Play()
@@ -264,17 +259,8 @@ namespace UnityEngine
 			time = 0f;
 		}
 
-		public void Stop() { m_playing = false; m_oneShots.Clear(); time = 0f; }
+		public void Stop() { m_playing = false; time = 0f; }
 		public void Pause() { m_playing = false; }
-		public void UnPause() { m_playing = isActiveAndEnabled; }
-
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-		{
-			if (clip != null && isActiveAndEnabled)
-			{
-				m_oneShots.Add(clip.length);
-			}
-		}
 
 		// Audio runs in real time: a looping source plays on, a one-shot ends after its clip
 		// (at once without a clip). playOnAwake starts a source with a clip on its first frame.
@@ -289,14 +275,6 @@ namespace UnityEngine
 				}
 			}
 			float dt = Time.unscaledDeltaTime * Math.Abs(pitch);
-			for (int i = m_oneShots.Count - 1; i >= 0; --i)
-			{
-				m_oneShots[i] -= dt;
-				if (m_oneShots[i] <= 0f)
-				{
-					m_oneShots.RemoveAt(i);
-				}
-			}
 			if (!m_playing)
 			{
 				return;
@@ -322,9 +300,7 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
 		float m_aspect = -1f;
 
 		public float aspect { get { return m_aspect > 0f ? m_aspect : (float)Screen.width / Screen.height; } set { m_aspect = value; } }
@@ -361,12 +337,6 @@ namespace UnityEngine
 			float h = HalfHeight(position.z), w = h * aspect;
 			Vector3 local = new Vector3((position.x - 0.5f) * 2f * w, (position.y - 0.5f) * 2f * h, position.z);
 			return transform.position + transform.rotation * local;
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 v = WorldToViewportPoint(position);
-			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 position)

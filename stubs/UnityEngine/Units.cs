@@ -10,8 +10,6 @@ namespace UnityEngine
 	{
 		public float speed = 3.5f;
 		public float stoppingDistance;
-		public float angularSpeed = 120f;
-		public float acceleration = 8f;
 		public bool updateRotation = true;
 		public bool isStopped;
 
@@ -21,9 +19,7 @@ namespace UnityEngine
 		[NonSerialized] int m_lastFrame = -1;
 
 		public Vector3 velocity { get; private set; }
-		public bool hasPath => m_hasPath;
 		public Vector3 destination { get { return m_hasPath ? m_destination : transform.position; } set { SetDestination(value); } }
-		public float remainingDistance => m_hasPath ? Vector3.Distance(transform.position, m_destination) : 0f;
 
 		// Unity refuses a path on an agent that is switched off.
 		public bool SetDestination(Vector3 target)
@@ -37,8 +33,6 @@ namespace UnityEngine
 			m_lastFrame = Engine.FrameCount;
 			return true;
 		}
-
-		public void ResetPath() { m_hasPath = false; velocity = Vector3.zero; }
 
 		// Walks a straight line to the destination, facing the way it goes, and lands on it exactly.
 		internal override void EngineUpdate()
@@ -179,33 +173,9 @@ namespace UnityEngine
 		}
 	}
 
+	// Unit only sets the speed of an Animator (the legacy Animation drives the clips here).
 	public class Animator : Behaviour
 	{
 		public float speed = 1f;
-		Dictionary<string, object> m_params = new Dictionary<string, object>();
-		string m_state = "";
-
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { m_state = stateName; }
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1) { m_state = stateName; }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(m_state); }
-		public void SetTrigger(string name) { m_params[name] = true; }
-		public void ResetTrigger(string name) { m_params[name] = false; }
-		public void SetBool(string name, bool value) { m_params[name] = value; }
-		public void SetFloat(string name, float value) { m_params[name] = value; }
-		public void SetInteger(string name, int value) { m_params[name] = value; }
-		public bool GetBool(string name) { return Get<bool>(name); }
-		public float GetFloat(string name) { return Get<float>(name); }
-		public int GetInteger(string name) { return Get<int>(name); }
-
-		T Get<T>(string name) { object v; return m_params.TryGetValue(name, out v) && v is T t ? t : default(T); }
-	}
-
-	public struct AnimatorStateInfo
-	{
-		readonly string m_name;
-
-		internal AnimatorStateInfo(string name) { m_name = name; }
-
-		public bool IsName(string name) { return m_name == name; }
 	}
 }
