@@ -13,14 +13,22 @@ public static class Program
 		string file = null;
 		for (int i = 0; i < args.Length; ++i)
 		{
-			switch (args[i])
+			try
 			{
-				case "--save": options.SaveFolder = args[++i]; break;
-				case "--platform": options.Platform = Enum.Parse<RuntimePlatform>(args[++i]); break;
-				case "--store": options.Store = Enum.Parse<AppDef.EStore>(args[++i]); break;
-				case "--free": options.Free = true; break;
-				case "--language": options.Language = Enum.Parse<SystemLanguage>(args[++i]); break;
-				default: file = args[i]; break;
+				switch (args[i])
+				{
+					case "--save": options.SaveFolder = args[++i]; break;
+					case "--platform": options.Platform = Platform(args[++i]); break;
+					case "--store": options.Store = Enum.Parse<AppDef.EStore>(args[++i]); break;
+					case "--free": options.Free = true; break;
+					case "--language": options.Language = Enum.Parse<SystemLanguage>(args[++i]); break;
+					default: file = args[i]; break;
+				}
+			}
+			catch (ArgumentException e)
+			{
+				Console.Error.WriteLine(args[i] + ": " + e.Message);
+				return 2;
 			}
 		}
 
@@ -40,6 +48,16 @@ public static class Program
 		}
 		GameHost.Quit();
 		return 0;
+	}
+
+	// The device platforms a build runs on; the editor's test paths (free purchases, skipped ads)
+	// are not a device.
+	static RuntimePlatform Platform(string name)
+	{
+		RuntimePlatform platform = Enum.Parse<RuntimePlatform>(name);
+		if (platform != RuntimePlatform.LinuxPlayer && platform != RuntimePlatform.Android && platform != RuntimePlatform.IPhonePlayer)
+			throw new ArgumentException("platform must be LinuxPlayer, Android or IPhonePlayer");
+		return platform;
 	}
 
 	// Runs one command and prints its result; false ends the session.
