@@ -74,6 +74,7 @@ public class StageGame : StageBase
 
 		eState = EState.Game;
 
+		PreLoad();
 		Init();
 	}
 

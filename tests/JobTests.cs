@@ -46,6 +46,7 @@ public class JobTests
 		Assert.Equal("1", Text("GuiFloor/LabelFloor"));
 		Assert.True(Sound("Field").isPlaying && Sound("Field").loop);
 		Assert.InRange(Units.MonsterList.Count, 1, Tables.m_tableGame.m_list[0].MonsterSize);
+		Assert.Equal(Tables.m_tableShot.m_list.Sum(r => r.PreLoad), Mgr<ShotMgr>().transform.childCount);	// pools preloaded
 		Vector3 offset = Field<Vector3>(Mgr<CameraMgr>(), "m_cameraOffset");
 		Assert.NotEqual(Vector3.zero, offset);
 		Assert.True(Vector3.Distance(Hero.transform.position + offset, Camera.main.transform.position) < 1e-3f);
