@@ -53,6 +53,11 @@ public static class SceneBuilder
 			playerSpawnList.Add(point.transform);
 		}
 
+		GameObject ground = new GameObject("Ground") { layer = 8 };
+		BoxCollider floor = ground.AddComponent<BoxCollider>();
+		floor.size = new Vector3(100f, 1f, 100f);
+		floor.center = new Vector3(0f, -0.5f, 0f);
+
 		GameObject stageObj = new GameObject("StageGame");
 		stageObj.SetActive(false);
 		StageGame stage = stageObj.AddComponent<StageGame>();

@@ -81,8 +81,12 @@ public class Unit : MonoBehaviour
         }
     }
 
+    // After the frame's movement the unit stands on the ground.
     protected virtual void PostUpdate()
     {
+        Vector3 pos = transform.position;
+        GetGroundPos(ref pos);
+        transform.position = pos;
     }
 
     public virtual void Spawn(Vector3 pos, Quaternion rot)
@@ -141,10 +145,14 @@ public class Unit : MonoBehaviour
         }
     }
 
-    // There is no terrain: the ground is y = 0.
+    // The height of the World ground just under pos; without ground nearby pos stays.
     public void GetGroundPos(ref Vector3 pos)
     {
-        pos.y = 0.0f;
+        RaycastHit hit;
+        if (Physics.Raycast(pos + Vector3.up, Vector3.down, out hit, 3.0f, 1 << LayerMask.NameToLayer("World")))
+        {
+            pos.y = hit.point.y;
+        }
     }
 
     protected void UpdateKnockBack()
