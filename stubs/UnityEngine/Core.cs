@@ -55,10 +55,9 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (GameObject go in Engine.SceneObjects)
-				if (go.activeInHierarchy)
-					foreach (Component c in go.m_components)
-						if (type.IsInstanceOfType(c)) return c;
+			foreach (GameObject go in Engine.ActiveObjects)
+				foreach (Component c in go.m_components)
+					if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
 	}
@@ -167,7 +166,7 @@ namespace UnityEngine
 				}
 				return null;
 			}
-			return Engine.SceneObjects.FirstOrDefault(g => g.name == path && g.activeInHierarchy);
+			return Engine.ActiveObjects.FirstOrDefault(g => g.name == path);
 		}
 	}
 

@@ -31,6 +31,17 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> SceneObjects { get { return s_roots.ToList().SelectMany(r => r.transform.Subtree()); } }
 
+		// The scene objects active in the hierarchy, depth-first; an inactive branch is skipped whole.
+		internal static IEnumerable<GameObject> ActiveObjects { get { return s_roots.ToList().Where(r => r.activeInHierarchy).SelectMany(r => ActiveSubtree(r.transform)); } }
+
+		static IEnumerable<GameObject> ActiveSubtree(Transform t)
+		{
+			yield return t.gameObject;
+			foreach (Transform c in t.m_children.ToList())
+				if (c.gameObject.m_activeSelf)
+					foreach (GameObject g in ActiveSubtree(c)) yield return g;
+		}
+
 		public static void RegisterScene(string name, Action build) { s_scenes[name] = build; }
 
 		public static void RegisterPrefab(string path, GameObject root)
@@ -59,7 +70,7 @@ namespace UnityEngine
 			}
 			Physics.Step();
 			foreach (MonoBehaviour mb in list) if (mb.m_started && mb.isActiveAndEnabled) Call(mb, "Update", null);
-			foreach (GameObject go in SceneObjects.ToList())
+			foreach (GameObject go in ActiveObjects.ToList())
 			{
 				if (!go.activeInHierarchy) continue;
 				foreach (Component c in go.m_components.ToList())
@@ -105,7 +116,7 @@ namespace UnityEngine
 
 		static List<MonoBehaviour> Behaviours()
 		{
-			return SceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components.OfType<MonoBehaviour>()).ToList();
+			return ActiveObjects.SelectMany(g => g.m_components.OfType<MonoBehaviour>()).ToList();
 		}
 
 		internal static Component CreateComponent(Type type, GameObject go)

@@ -111,21 +111,9 @@ namespace UnityEngine
 
 		static HashSet<(Collider, Collider)> s_contacts = new HashSet<(Collider, Collider)>(new PairComparer());
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
-		}
-
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Raycast(ray, out hit, maxDistance, layerMask);
 		}
 
 		// The nearest collider box the ray enters within maxDistance; a box holding the origin is not hit.
@@ -156,7 +144,7 @@ namespace UnityEngine
 
 		static IEnumerable<Collider> LiveColliders()
 		{
-			return Engine.SceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled);
+			return Engine.ActiveObjects.SelectMany(g => g.GetComponents<Collider>()).Where(c => c.enabled);
 		}
 
 		static bool Live(Collider c) { return c && c.enabled && c.gameObject.activeInHierarchy; }

@@ -314,7 +314,7 @@ namespace UnityEngine
 			{
 				if (s_main == null || !s_main.isActiveAndEnabled || !s_main.CompareTag("MainCamera"))
 				{
-					s_main = Engine.SceneObjects.Where(g => g.activeInHierarchy && g.CompareTag("MainCamera"))
+					s_main = Engine.ActiveObjects.Where(g => g.CompareTag("MainCamera"))
 						.SelectMany(g => g.GetComponents<Camera>()).FirstOrDefault(c => c.enabled);
 				}
 				return s_main;
