@@ -229,7 +229,7 @@ namespace UnityEngine
 			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
 			return Engine.StartCoroutine(this, routine);
 		}
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 	}
 
 	public class ScriptableObject : Object
@@ -372,16 +372,15 @@ namespace UnityEngine
 			root.name = src.name + "(Clone)";
 			foreach (var pair in c.m_map.ToList())
 				if (pair.Key is Component sc && !(sc is Transform)) c.CopyFields(sc, (Component)pair.Value);
-			root.m_activeSelf = false;
 			root.SetActive(src.m_activeSelf);
 			return root;
 		}
 
 		GameObject CloneTree(GameObject src, Transform parent)
 		{
-			var go = new GameObject(src.name) { layer = src.layer, tag = src.tag, m_activeSelf = src.m_activeSelf };
-			if (parent != null) { go.m_activeSelf = src.m_activeSelf; Engine.s_roots.Remove(go); go.transform.m_parent = parent; parent.m_children.Add(go.transform); }
-			else go.m_activeSelf = false;
+			// The root stays inactive until every field is copied, so that Awake finds them set.
+			var go = new GameObject(src.name) { layer = src.layer, tag = src.tag, m_activeSelf = parent != null && src.m_activeSelf };
+			if (parent != null) { Engine.s_roots.Remove(go); go.transform.m_parent = parent; parent.m_children.Add(go.transform); }
 			Transform st = src.transform, t = go.transform;
 			t.localPosition = parent == null ? st.position : st.localPosition;
 			t.localRotation = parent == null ? st.rotation : st.localRotation;

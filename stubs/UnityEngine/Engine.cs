@@ -164,7 +164,7 @@ namespace UnityEngine
 					else if (!now)
 					{
 						Disable(mb);
-						StopCoroutines(mb, c => true);
+						StopCoroutines(mb);
 					}
 				}
 			}
@@ -179,12 +179,7 @@ namespace UnityEngine
 					foreach (MonoBehaviour mb in g.m_components.OfType<MonoBehaviour>().ToList()) Disable(mb);
 			foreach (GameObject g in tree)
 			{
-				foreach (Component c in g.m_components.ToList())
-				{
-					if (c is MonoBehaviour mb && mb.m_awoken) Call(mb, "OnDestroy", null);
-					if (c is MonoBehaviour m) StopCoroutines(m, x => true);
-					c.m_destroyed = true;
-				}
+				foreach (Component c in g.m_components.ToList()) Dispose(c);
 				g.m_destroyed = true;
 			}
 			Transform p = go.transform.m_parent;
@@ -194,14 +189,20 @@ namespace UnityEngine
 		internal static void DestroyComponent(Component c)
 		{
 			if (c is Transform) return;
+			if (c is MonoBehaviour mb) Disable(mb);
+			Dispose(c);
+			c.gameObject.m_components.Remove(c);
+		}
+
+		// OnDestroy for a script that woke, its coroutines stopped, the component marked destroyed.
+		static void Dispose(Component c)
+		{
 			if (c is MonoBehaviour mb)
 			{
-				Disable(mb);
 				if (mb.m_awoken) Call(mb, "OnDestroy", null);
-				StopCoroutines(mb, x => true);
+				StopCoroutines(mb);
 			}
 			c.m_destroyed = true;
-			c.gameObject.m_components.Remove(c);
 		}
 
 		internal static MethodInfo FindMethod(Type type, string name)
@@ -246,10 +247,10 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> match)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine c in s_coroutines.ToList())
-				if (c.m_owner == (object)owner && match(c)) { c.m_done = true; s_coroutines.Remove(c); }
+				if (c.m_owner == (object)owner) { c.m_done = true; s_coroutines.Remove(c); }
 		}
 
 		static void Advance(Coroutine co)
