@@ -64,11 +64,9 @@ public static class SceneBuilder
 		UiBuilder.Set(stage, "m_spawnList", spawnList);
 		UiBuilder.Set(stage, "m_playerSpawnList", playerSpawnList);
 		UiBuilder.BtnStart.SetActive(false);
-		// The HUD's way back to the title.
-		Transform title = UiBuilder.Menu.transform.Find("BtnTitle") ?? UiBuilder.Child(UiBuilder.Menu.transform, "BtnTitle").transform;
-		UIButton titleBtn = title.GetComponent<UIButton>() ?? title.gameObject.AddComponent<UIButton>();
-		titleBtn.onClick.Clear();
-		titleBtn.onClick.Add(new EventDelegate(SingletonMono<StageMgr>.Instance, "ChangeStage", EStage.Title));
+		UIButton title = UiBuilder.BtnTitle.GetComponent<UIButton>();
+		title.onClick.Clear();
+		title.onClick.Add(new EventDelegate(SingletonMono<StageMgr>.Instance, "ChangeStage", EStage.Title));
 		stageObj.SetActive(true);
 		UiBuilder.Menu.SetActive(true);
 	}

@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class UiBuilder
 {
-	public static GameObject Root, BtnStart, Menu;
+	public static GameObject Root, BtnStart, BtnTitle, Menu;
 
 	const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
 
@@ -79,6 +79,9 @@ public static class UiBuilder
 		Localize(Child(BtnStart.transform, "Label"), "title_start");
 		BtnStart.SetActive(false);
 		Localize(camera.Find("GuiLoading/LabelLoading").gameObject, "loading");
+		// The HUD's way back to the title; the dungeon builder wires it.
+		BtnTitle = Child(Menu.transform, "BtnTitle");
+		BtnTitle.AddComponent<UIButton>();
 
 		UnityEngine.Object.DontDestroyOnLoad(Root);
 		Root.SetActive(true);
