@@ -1,36 +1,29 @@
 // Stand-ins for the in-app stores: SamsungMgr, OneStoreIapManager, IOSIAPMgr. Every purchase answers unpaid: nothing is granted.
 using UnityEngine;
 
-public class SamsungMgr : MonoBehaviour
+// The Samsung and One Store managers take the same two requests.
+public class StoreMgr : MonoBehaviour
 {
 	public string LastPurchase { get; private set; }
 
 	public void Init()
 	{
-		Debug.Log("[SamsungMgr] Init");
+		Debug.Log("[" + GetType().Name + "] Init");
 	}
 
 	public void Purchase(string productId)
 	{
-		Debug.Log("[SamsungMgr] Purchase " + productId + ": unpaid");
+		Debug.Log("[" + GetType().Name + "] Purchase " + productId + ": unpaid");
 		LastPurchase = productId;
 	}
 }
 
-public class OneStoreIapManager : MonoBehaviour
+public class SamsungMgr : StoreMgr
 {
-	public string LastPurchase { get; private set; }
+}
 
-	public void Init()
-	{
-		Debug.Log("[OneStoreIapManager] Init");
-	}
-
-	public void Purchase(string productId)
-	{
-		Debug.Log("[OneStoreIapManager] Purchase " + productId + ": unpaid");
-		LastPurchase = productId;
-	}
+public class OneStoreIapManager : StoreMgr
+{
 }
 
 public class IOSIAPMgr
