@@ -209,13 +209,21 @@ namespace UnityEngine
 			{
 				if (m_enabled == value) return;
 				m_enabled = value;
-				if (this is MonoBehaviour mb && m_awoken && gameObject.activeInHierarchy)
+				if (this is MonoBehaviour mb)
 				{
-					if (value) Engine.Enable(mb); else Engine.Disable(mb);
+					if (m_awoken && gameObject.activeInHierarchy)
+					{
+						if (value) Engine.Enable(mb); else Engine.Disable(mb);
+					}
 				}
+				else if (!value) OnEngineDisable();
 			}
 		}
 		public bool isActiveAndEnabled { get { return m_enabled && !m_destroyed && gameObject.activeInHierarchy; } }
+
+		// The engine's own behaviours (the navigation agent) hear when they are switched off or
+		// their object leaves the active hierarchy.
+		internal virtual void OnEngineDisable() { }
 	}
 
 	public class MonoBehaviour : Behaviour

@@ -158,9 +158,14 @@ namespace UnityEngine
 			if (now == wasActive) return;
 			foreach (GameObject g in go.transform.Subtree().ToList())
 			{
-				foreach (MonoBehaviour mb in g.m_components.OfType<MonoBehaviour>().ToList())
+				foreach (Behaviour b in g.m_components.OfType<Behaviour>().ToList())
 				{
-					if (now && g.activeInHierarchy && !mb.m_destroyed) Wake(mb);
+					MonoBehaviour mb = b as MonoBehaviour;
+					if (mb == null)
+					{
+						if (!now) b.OnEngineDisable();
+					}
+					else if (now && g.activeInHierarchy && !mb.m_destroyed) Wake(mb);
 					else if (!now)
 					{
 						Disable(mb);

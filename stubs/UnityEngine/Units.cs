@@ -15,8 +15,6 @@ namespace UnityEngine
 
 		[NonSerialized] Vector3 m_destination;
 		[NonSerialized] bool m_hasPath;
-		// The last frame the agent was running; a gap means it was switched off, which drops its path.
-		[NonSerialized] int m_lastFrame = -1;
 
 		public Vector3 velocity { get; private set; }
 		public Vector3 destination { get { return m_hasPath ? m_destination : transform.position; } set { SetDestination(value); } }
@@ -30,19 +28,19 @@ namespace UnityEngine
 			}
 			m_destination = target;
 			m_hasPath = true;
-			m_lastFrame = Engine.FrameCount;
 			return true;
+		}
+
+		// Switched off, or its object made inactive, the agent drops its path as in Unity.
+		internal override void OnEngineDisable()
+		{
+			m_hasPath = false;
 		}
 
 		// Walks a straight line to the destination, facing the way it goes, and lands on it exactly.
 		internal override void EngineUpdate()
 		{
 			velocity = Vector3.zero;
-			if (m_lastFrame < Engine.FrameCount - 1)
-			{
-				m_hasPath = false;
-			}
-			m_lastFrame = Engine.FrameCount;
 			if (!m_hasPath || isStopped || Time.deltaTime <= 0f)
 			{
 				return;
