@@ -21,8 +21,6 @@ public class AndroidMgr : MonoBehaviour
 
 public class AndroidPlayGameMgr : MonoBehaviour
 {
-	public int LastScore { get; private set; }
-
 	public void Login()
 	{
 		Debug.Log("[AndroidPlayGameMgr] Login");
@@ -31,7 +29,6 @@ public class AndroidPlayGameMgr : MonoBehaviour
 	public void PostLeaderboard(int score)
 	{
 		Debug.Log("[AndroidPlayGameMgr] PostLeaderboard " + score);
-		LastScore = score;
 	}
 
 	public void ShowLeaderboard()
@@ -53,8 +50,6 @@ public class AndroidPlayGameMgr : MonoBehaviour
 
 public class IOSMgr : MonoBehaviour
 {
-	public int LastScore { get; private set; }
-
 	public void VersionName()
 	{
 		Debug.Log("[IOSMgr] VersionName");
@@ -73,7 +68,6 @@ public class IOSMgr : MonoBehaviour
 	public void PostLeaderboard(int score)
 	{
 		Debug.Log("[IOSMgr] PostLeaderboard " + score);
-		LastScore = score;
 	}
 
 	public void ShowLeaderboard()

@@ -416,7 +416,7 @@ public class JobTests
 		Assert.Equal("ロード中...", Text("GuiLoading/LabelLoading"));
 
 		Tap("GuiOption/BtnReview");
-		Assert.Contains("[OpenURL] https://play.google.com/store/apps/details?id=com.example.darkwarriorAdv", Out);
+		Assert.Contains("[OpenURL] " + AppDef.STORE_ADV_URL, Out);
 		Tap("GuiOption/BtnBugReport");
 		Assert.Contains("[OpenURL] mailto:support@mail.example", Out);
 		Tap("GuiOption/BtnDataSave/BtnSave");
