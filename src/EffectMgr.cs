@@ -58,16 +58,23 @@ public class EffectMgr : SingletonMono<EffectMgr> {
     if(effectData == null) {
       return null;
     }
-    GameObject gameObject = Instantiate(SingletonMono<AssetBundleMgr>.Instance.Load(effectData.Prefab, typeof(GameObject))) as GameObject;
+    UnityEngine.Object prefab = SingletonMono<AssetBundleMgr>.Instance.Load(effectData.Prefab, typeof(GameObject));
+    if(prefab == null) {
+      return null;
+    }
+    GameObject gameObject = Instantiate(prefab) as GameObject;
     if(gameObject == null) {
       return null;
     }
     
     Effect effect = gameObject.GetComponent<Effect>();
-    // If Create fails or the component is missing, the instance is neither parented nor listed.
+    // If Create fails or the component is missing, the instance is destroyed instead of listed.
     if(effect != null && effect.Create(effectData)) {
       effect.gameObject.transform.parent = this.gameObject.transform;
       m_effectList.Add(effect);
+    } else {
+      Destroy(gameObject);
+      return null;
     }
 
     return effect;

@@ -141,9 +141,9 @@ public class GuiCostume : SingletonUi<GuiCostume>
 			}
 			else
 			{
-				// Without a costume row only the stat text is cleared; the price labels keep the
-				// previous hero's values.
 				m_labelStat.text = string.Empty;
+				m_labelUpPrice.text = string.Empty;
+				m_labelPrice.text = string.Empty;
 			}
 		}
 		else

@@ -78,9 +78,10 @@ public class GuiMsgBox : SingletonUi<GuiMsgBox>
 		Singleton<GuiMgr>.Instance.Button_Sound();
 		Close();
 		
-		// Cancel resumes time unconditionally, unlike OK, which resumes only when no menu is
-		// showing.
-		Time.timeScale = 1.0f;
+		if(SingletonMono<StageMgr>.Instance.IsShowMenu == false)
+		{
+			SingletonMono<StageMgr>.Instance.TimeScale(1.0f);
+		}
 		
 		if(m_eventReceiver == null || string.IsNullOrEmpty(m_funcCancel))
 		{

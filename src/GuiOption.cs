@@ -77,11 +77,13 @@ public class GuiOption : SingletonUi<GuiOption>
 	}
 	
 	/// <summary>
-	/// Redraws only the BGM and SFX on/off labels from the saved option data.
+	/// Redraws the version label and the BGM and SFX on/off labels in the current language.
 	/// </summary>
 	public void Refresh()
 	{
-		string msg;
+		string msg = SingletonMono<TableMgr>.Instance.m_tableText.GetText("option_version");
+		m_labelVersion.text = string.Format(msg, Singleton<UserDataMgr>.Instance.m_version);
+		
 		if(Singleton<UserDataMgr>.Instance.m_db.optionData.bgmOn)
 		{
 			msg = SingletonMono<TableMgr>.Instance.m_tableText.GetText("option_bgm_on");

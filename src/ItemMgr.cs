@@ -59,14 +59,19 @@ public class ItemMgr : SingletonMono<ItemMgr>
 		if(itemData == null) return null;
 
 		// A missing prefab returns null here, and the item is not added to the pool.
-		GameObject go = Instantiate(AssetBundleMgr.Instance.Load(itemData.Prefab, typeof(GameObject))) as GameObject;
+		Object prefab = AssetBundleMgr.Instance.Load(itemData.Prefab, typeof(GameObject));
+		if(prefab == null) return null;
+		GameObject go = Instantiate(prefab) as GameObject;
 		if(go == null) return null;
 
 		Item item = go.GetComponent<Item>();
-		// Components that fail Create are returned but never pooled.
+		// An instance without the component, or whose Create fails, is destroyed and not pooled.
 		if(item != null && item.Create(itemData) == true) {
 			item.gameObject.transform.parent = gameObject.transform;
 			m_itemList.Add(item);
+		} else {
+			Destroy(go);
+			return null;
 		}
 
 		return item;

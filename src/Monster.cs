@@ -305,14 +305,15 @@ public class Monster : Unit
             UpdateUnit();
 
             // auto find target
-            if (SingletonMono<UnitManager>.Instance.Player != null)
+            Player playerUnit = SingletonMono<UnitManager>.Instance.Player;
+            if (playerUnit != null && playerUnit.State != EState.Death && playerUnit.State != EState.End)
             {
-                m_targetUnit = SingletonMono<UnitManager>.Instance.Player;
+                m_targetUnit = playerUnit;
             }
 
-            // Uses an exact Vector3 match, so Idle is reached only when the agent destination
-            // equals the unit's position.
-            if (m_naviMeshAgent.destination == transform.position)
+            // Idle once there is no live target left to chase, or the agent has reached its
+            // destination.
+            if (m_targetUnit == null || m_naviMeshAgent.destination == transform.position)
             {
                 m_eState = EState.Idle;
             }

@@ -58,7 +58,11 @@ public class ShotMgr : SingletonMono<ShotMgr> {
     if(shotData == null) {
       return null;
     }
-    GameObject gameObject = Instantiate(SingletonMono<AssetBundleMgr>.Instance.Load(shotData.Prefab, typeof(GameObject))) as GameObject;
+    UnityEngine.Object prefab = SingletonMono<AssetBundleMgr>.Instance.Load(shotData.Prefab, typeof(GameObject));
+    if(prefab == null) {
+      return null;
+    }
+    GameObject gameObject = Instantiate(prefab) as GameObject;
     if(gameObject == null) {
       return null;
     }
@@ -67,6 +71,9 @@ public class ShotMgr : SingletonMono<ShotMgr> {
     if(shot != null && shot.Create(shotData)) {
       shot.gameObject.transform.parent = this.gameObject.transform;
       m_shotList.Add(shot);
+    } else {
+      Destroy(gameObject);
+      return null;
     }
 
     return shot;

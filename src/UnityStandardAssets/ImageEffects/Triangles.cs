@@ -75,6 +75,7 @@ namespace UnityStandardAssets.ImageEffects
             // For example, 100x300 gives 30000 triangles, so 2 meshes of 21666 and 8334.
             var totalDrawCount = Mathf.CeilToInt((1f * trisNo) / (1f * maxTrisPerBatch));
 
+            Cleanup();
             meshes = new Mesh[totalDrawCount];
 
             var i = 0;
