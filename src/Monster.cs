@@ -640,7 +640,7 @@ public class Monster : Unit
             {
                 m_eState = EState.End;
             }
-            else if (m_ani.IsPlaying("Death") == false)
+            else if (IsAnimPlay("Death") == false)
             {
                 m_eState = EState.End;
             }
