@@ -111,7 +111,7 @@ public class GuiSkill_GridSkill : MonoBehaviour
 		Singleton<UserDataMgr>.Instance.Gold -= price;
 
 		data.level++;
-		Singleton<UserDataMgr>.Instance.AddMission(6);	// 스킬 레벨업
+		Singleton<UserDataMgr>.Instance.AddMission(TableMission.EType.SkillUp);	// 스킬 레벨업
 
 		SingletonUi<GuiMenu>.Instance.RefreshUserData();
 

@@ -626,12 +626,13 @@ public class Monster : Unit
 
         SetCollision(false);
 
-        // The kill counter, floor GUI and mission 2 are updated once, when the unit enters Death.
+        // The kill counter, floor GUI and the monster-kill mission are updated once, when the unit
+        // enters Death.
         Singleton<UserDataMgr>.Instance.m_db.dungeonData.killMonster += 1;
         SingletonUi<GuiMenu>.Instance.RefreshFloor();
 
         // quest
-        Singleton<UserDataMgr>.Instance.AddMission(2);
+        Singleton<UserDataMgr>.Instance.AddMission(TableMission.EType.MonsterKill);
 
         // 루프
         while (m_eState == EState.Death)

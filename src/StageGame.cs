@@ -139,7 +139,7 @@ public class StageGame : StageBase
 				Singleton<UserDataMgr>.Instance.m_db.dungeonData.killMonster = 0;
 
 				// 미션 갱신.
-				Singleton<UserDataMgr>.Instance.AddMission(3);
+				Singleton<UserDataMgr>.Instance.AddMission(TableMission.EType.FloorClear);
 			}
 
 			// Leaderboard posts run only when the floor passes topFloor, and never on Samsung or
@@ -422,7 +422,7 @@ public class StageGame : StageBase
             Singleton<UserDataMgr>.Instance.m_db.userInfo.exp = exceedExp;
 
 			// 미션 갱신.
-			Singleton<UserDataMgr>.Instance.AddMission(4);
+			Singleton<UserDataMgr>.Instance.AddMission(TableMission.EType.LevelUp);
         }
 
 		SingletonUi<GuiMenu>.Instance.RefreshUserData();
@@ -463,7 +463,7 @@ public class StageGame : StageBase
 				}
 
 				// 미션 갱신.
-				Singleton<UserDataMgr>.Instance.AddMission(3);
+				Singleton<UserDataMgr>.Instance.AddMission(TableMission.EType.FloorClear);
 
 				// Switching to Next before the coroutine stops OnAllDeathMonster from respawning
 				// during the 3 second wait.
@@ -519,7 +519,7 @@ public class StageGame : StageBase
 		Singleton<UserDataMgr>.Instance.m_db.skillDataList.Clear();
 
 		// 미션 갱신.
-		Singleton<UserDataMgr>.Instance.AddMission(0);
+		Singleton<UserDataMgr>.Instance.AddMission(TableMission.EType.Rebirth);
 
 		Init();
 	}
