@@ -150,11 +150,11 @@ public class GuiOption : SingletonUi<GuiOption>
 			{
 				if(AppDef.FREE_VERSION)
 				{
-					Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.darkwarrior");
+					Application.OpenURL(AppDef.STORE_URL);
 				}
 				else
 				{
-					Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.darkwarriorAdv");
+					Application.OpenURL(AppDef.STORE_ADV_URL);
 				}
 			}
 			else if(AppDef.STORE_TYPE == AppDef.EStore.ONE)
@@ -182,7 +182,7 @@ public class GuiOption : SingletonUi<GuiOption>
 	
 	public void OnButton_BugReport()
 	{
-		Application.OpenURL(string.Format("mailto:support@mail.example?subject=[DarkWarrior]BugReport&body="));		
+		Application.OpenURL(string.Format("mailto:{0}?subject={1}&body={2}", AppDef.EMAIL, AppDef.SUBJECT, AppDef.BODY));		
 	}
 	
 	public void OnButton_Load()
