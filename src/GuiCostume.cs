@@ -76,7 +76,7 @@ public class GuiCostume : SingletonUi<GuiCostume>
 		{
 			foreach (TableHero.Param hero in heroList)
 			{
-				GameObject obj = GameObject.Instantiate(m_gridItem) as GameObject;
+				GameObject obj = GameObject.Instantiate(m_gridItem);
 				if (obj == null)
 					continue;
 
@@ -264,7 +264,7 @@ public class GuiCostume : SingletonUi<GuiCostume>
 		TableHero.Param	hero = item.HeroData;
 
 		GameObject resObj = AssetBundleMgr.Instance.Load(hero.Prefab, typeof(GameObject)) as GameObject;
-		GameObject obj = Instantiate(resObj) as GameObject;
+		GameObject obj = Instantiate(resObj);
 		if (obj != null)
 		{
 			Player player = obj.GetComponent<Player>();

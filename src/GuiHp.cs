@@ -89,7 +89,7 @@ public class GuiHp : MonoBehaviour
 			return;
 
 		// A max HP of 0 gives a fill that is not a number or infinite.
-		m_spriteHp.fillAmount = (float)curHp / (float)maxHp;
+		m_spriteHp.fillAmount = (float)curHp / maxHp;
 	}
 
 	void SetPos(float offsetY)

@@ -61,7 +61,7 @@ public class GuiItem : SingletonUi<GuiItem>
 				if (equipment.Type != eType)
 					continue;
 
-				GameObject obj = GameObject.Instantiate(m_gridItem[(int)eType]) as GameObject;
+				GameObject obj = GameObject.Instantiate(m_gridItem[(int)eType]);
 				if (obj == null)
 					continue;
 

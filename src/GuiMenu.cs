@@ -60,7 +60,7 @@ public class GuiMenu : SingletonUi<GuiMenu>
 		
 		m_labelMonsterCount.text = string.Format("{0}/{1}", killCount, maxCount);
 		// A maxCount of 0 gives a non-finite fill, so MonsterSize is expected to be positive.
-		m_labelMonsterProgress.fillAmount = (float)killCount / (float)maxCount;
+		m_labelMonsterProgress.fillAmount = (float)killCount / maxCount;
 	}
 	
 	public void RefreshBtn()

@@ -46,7 +46,7 @@ public class GuiMission : SingletonUi<GuiMission>
 		{
 			foreach(TableMission.Param param in itemList)
 			{
-				GameObject	obj = GameObject.Instantiate(m_gridItem) as GameObject;
+				GameObject	obj = GameObject.Instantiate(m_gridItem);
 				if(obj == null)
 				{
 					continue;

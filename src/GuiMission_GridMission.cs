@@ -36,7 +36,7 @@ public class GuiMission_GridMission : MonoBehaviour
 	private void SetMissionCount(int count)
 	{
 		// Size must be positive; e.g. count 3 of Size 10 fills 0.3 of the bar.
-		m_sprProgress.fillAmount = (float)count / (float)m_missionData.Size;
+		m_sprProgress.fillAmount = (float)count / m_missionData.Size;
 		m_labelCount.text = string.Format("{0} / {1}", count, m_missionData.Size);
 		
 		// The OK button unlocks once count reaches Size and stays unlocked if it goes past.

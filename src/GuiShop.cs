@@ -61,13 +61,13 @@ public class GuiShop : SingletonUi<GuiShop>
 		{
 			foreach (TableShop.Param data in paramList)
 			{
-				GameObject gridItem = GameObject.Instantiate(m_gridItem) as GameObject;
+				GameObject gridItem = GameObject.Instantiate(m_gridItem);
 				if (gridItem == null)
 				{
 					continue;
 				}
 
-				GuiShop_GridItem item = gridItem.GetComponent<GuiShop_GridItem>() as GuiShop_GridItem;
+				GuiShop_GridItem item = gridItem.GetComponent<GuiShop_GridItem>();
 				item.SetData(data);
 
 				m_grid.AddChild(gridItem.transform);
@@ -93,7 +93,7 @@ public class GuiShop : SingletonUi<GuiShop>
 		{
 			// Relies on the grid holding at least as many children as the table has rows; a
 			// skipped instantiate leaves fewer and the index runs past the end.
-			GuiShop_GridItem item = listTransform[index].GetComponent<GuiShop_GridItem>() as GuiShop_GridItem;
+			GuiShop_GridItem item = listTransform[index].GetComponent<GuiShop_GridItem>();
 			item.SetData(data);
 
 			index++;

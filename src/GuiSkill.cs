@@ -42,13 +42,13 @@ public class GuiSkill : SingletonUi<GuiSkill>
 		{
 			foreach (TableSkill.Param data in paramList)
 			{
-				GameObject gridItem = GameObject.Instantiate(m_gridItem) as GameObject;
+				GameObject gridItem = GameObject.Instantiate(m_gridItem);
 				if (gridItem == null)
 				{
 					continue;
 				}
 
-				GuiSkill_GridSkill item = gridItem.GetComponent<GuiSkill_GridSkill>() as GuiSkill_GridSkill;
+				GuiSkill_GridSkill item = gridItem.GetComponent<GuiSkill_GridSkill>();
 				item.SetData(data);
 
 				m_grid.AddChild(gridItem.transform);
@@ -72,7 +72,7 @@ public class GuiSkill : SingletonUi<GuiSkill>
 		{
 			// Assumes one child per table row in the same order; fewer children throw an index
 			// error.
-			GuiSkill_GridSkill item = listTransform[index].GetComponent<GuiSkill_GridSkill>() as GuiSkill_GridSkill;
+			GuiSkill_GridSkill item = listTransform[index].GetComponent<GuiSkill_GridSkill>();
 			item.SetData(data);
 
 			index++;

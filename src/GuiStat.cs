@@ -43,13 +43,13 @@ public class GuiStat : SingletonUi<GuiStat>
 		{
 			foreach (TableStat.Param data in paramList)
 			{
-				GameObject gridItem = GameObject.Instantiate(m_gridItem) as GameObject;
+				GameObject gridItem = GameObject.Instantiate(m_gridItem);
 				if (gridItem == null)
 				{
 					continue;
 				}
 
-				GuiStat_GridStat item = gridItem.GetComponent<GuiStat_GridStat>() as GuiStat_GridStat;
+				GuiStat_GridStat item = gridItem.GetComponent<GuiStat_GridStat>();
 				item.SetData(data);
 
 				m_grid.AddChild(gridItem.transform);
@@ -75,7 +75,7 @@ public class GuiStat : SingletonUi<GuiStat>
 		{
 			// Rows are matched to table entries by index, so the table order must not change while
 			// the screen exists.
-			GuiStat_GridStat item = listTransform[index].GetComponent<GuiStat_GridStat>() as GuiStat_GridStat;
+			GuiStat_GridStat item = listTransform[index].GetComponent<GuiStat_GridStat>();
 			item.SetData(data);
 
 			index++;

@@ -21,7 +21,7 @@ public class UnitManager : SingletonMono<UnitManager>
             return null;
         }
 
-        GameObject obj = Instantiate(prefab) as GameObject;
+        GameObject obj = Instantiate(prefab);
         // FSM rows and GuiCostume key on the prefab name, without "(Clone)".
         obj.name = prefab.name;
         obj.transform.parent = transform;
@@ -50,7 +50,7 @@ public class UnitManager : SingletonMono<UnitManager>
             return;
         }
 
-        GameObject obj = Instantiate(prefab) as GameObject;
+        GameObject obj = Instantiate(prefab);
         obj.name = prefab.name;
 
         Monster monster = obj.GetComponent<Monster>();
