@@ -71,9 +71,7 @@ public class DamageCriticalMgr : SingletonMono<DamageCriticalMgr> {
         obj.SetActive(false);
         obj.transform.parent = gameObject.transform;
 
-        GuiDamageCritical script = null;
-
-        script = obj.GetComponent<GuiDamageCritical>();
+        GuiDamageCritical script = obj.GetComponent<GuiDamageCritical>();
         // An instance without GuiDamageCritical is left inactive and untracked. It returns null,
         // so Play is skipped.
         if (script != null) {

@@ -68,8 +68,7 @@ public class DamageMissMgr : SingletonMono<DamageMissMgr> {
     gameObject.SetActive(false);
     gameObject.transform.parent = this.gameObject.transform;
     
-    GuiDamageCritical guiDamage = null;
-    guiDamage = gameObject.GetComponent<GuiDamageCritical>();
+    GuiDamageCritical guiDamage = gameObject.GetComponent<GuiDamageCritical>();
     if(guiDamage != null) {
       m_damageList.Add(guiDamage);
     }

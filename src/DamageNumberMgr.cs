@@ -66,8 +66,7 @@ public class DamageNumberMgr : SingletonMono<DamageNumberMgr> {
     gameObject.SetActive(false);
     gameObject.transform.parent = this.gameObject.transform;
     
-    GuiDamageNumber damageNumber = null;
-    damageNumber = gameObject.GetComponent<GuiDamageNumber>();
+    GuiDamageNumber damageNumber = gameObject.GetComponent<GuiDamageNumber>();
     // An instance without GuiDamageNumber is returned as null and never added, so it stays
     // unpooled in the scene.
     if(damageNumber != null) {

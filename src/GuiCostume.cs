@@ -67,8 +67,7 @@ public class GuiCostume : SingletonUi<GuiCostume>
 	{
 		List<TableHero.Param> heroList = TableMgr.Instance.m_tableHero.m_list;
 
-		List<Transform> childList = null;
-		childList = m_grid.GetChildList();
+		List<Transform> childList = m_grid.GetChildList();
 
 		// The template item is a child too, but Open hides it before Refresh; GetChildList is
 		// assumed to skip inactive children, otherwise the count would never be zero.
@@ -112,8 +111,7 @@ public class GuiCostume : SingletonUi<GuiCostume>
 
 		List<TableHero.Param> heroList = TableMgr.Instance.m_tableHero.m_list;
 
-		List<Transform> childList = null;
-		childList = m_grid.GetChildList();
+		List<Transform> childList = m_grid.GetChildList();
 
 		int index = 0;
 		foreach (TableHero.Param hero in heroList)

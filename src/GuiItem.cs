@@ -51,8 +51,7 @@ public class GuiItem : SingletonUi<GuiItem>
 	{
 		List<TableEquipment.Param> equipmentList = TableMgr.Instance.m_tableEquipment.m_list;
 
-		List<Transform> childList = null;
-		childList = m_grid[(int)eType].GetChildList();
+		List<Transform> childList = m_grid[(int)eType].GetChildList();
 
 		if (childList.Count == 0)
 		{
@@ -88,8 +87,7 @@ public class GuiItem : SingletonUi<GuiItem>
 
 		List<TableEquipment.Param> equipmentList = TableMgr.Instance.m_tableEquipment.m_list;
 
-		List<Transform> childList = null;
-		childList = m_grid[(int)m_tabType].GetChildList();
+		List<Transform> childList = m_grid[(int)m_tabType].GetChildList();
 
 		int index = 0;
 		foreach (TableEquipment.Param equipment in equipmentList)

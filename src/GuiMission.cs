@@ -36,10 +36,9 @@ public class GuiMission : SingletonUi<GuiMission>
 	private void Clear()
 	{
 		List<TableMission.Param> itemList = SingletonMono<TableMgr>.Instance.m_tableMission.m_list;
-		List<Transform> transformList = null;
 		
 		//scrollView
-		transformList = m_grid.GetChildList();
+		List<Transform> transformList = m_grid.GetChildList();
 		// Rows are never rebuilt, so a mission list that changes size leaves the grid and the
 		// table out of step.
 		if(transformList.Count == 0)
@@ -70,9 +69,8 @@ public class GuiMission : SingletonUi<GuiMission>
 		Clear();
 		
 		List<TableMission.Param> itemList = SingletonMono<TableMgr>.Instance.m_tableMission.m_list;
-		List<Transform> transformList = null;
 		
-		transformList = m_grid.GetChildList();
+		List<Transform> transformList = m_grid.GetChildList();
 		int index = 0;
 		foreach(TableMission.Param param in itemList)
 		{

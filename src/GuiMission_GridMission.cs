@@ -18,18 +18,14 @@ public class GuiMission_GridMission : MonoBehaviour
 	{
 		this.m_missionData = missionData;
 		
-		int count = 0;
-		
 		m_labelName.text = SingletonMono<TableMgr>.Instance.m_tableText.GetText(this.m_missionData.Text);
 		m_labelLuby.text = this.m_missionData.RewardLuby.ToString();
-		SetMissionCount(count);
+		SetMissionCount(0);
 		
 		MissionData	data = Singleton<UserDataMgr>.Instance.m_db.FindMissionData(m_missionData.Index);
 		if(data != null)
 		{
 			SetMissionCount(data.count);
-			
-			count = data.count;			
 		}
 	}
 	

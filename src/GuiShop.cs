@@ -53,8 +53,7 @@ public class GuiShop : SingletonUi<GuiShop>
 	{
 		List<TableShop.Param> paramList = SingletonMono<TableMgr>.Instance.m_tableShop.m_list;
 
-		List<Transform> listTransform = null;
-		listTransform = m_grid.GetChildList();
+		List<Transform> listTransform = m_grid.GetChildList();
 		// Items are built only once, while the grid is empty; later opens reuse them and just
 		// rebind data.
 		if (listTransform.Count == 0)

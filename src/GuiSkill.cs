@@ -34,8 +34,7 @@ public class GuiSkill : SingletonUi<GuiSkill>
 	{
 		List<TableSkill.Param> paramList = SingletonMono<TableMgr>.Instance.m_tableSkill.m_list;
 
-		List<Transform> listTransform = null;
-		listTransform = m_grid.GetChildList();
+		List<Transform> listTransform = m_grid.GetChildList();
 		// Rows are created only on the first open; later calls just rebind data, so the rows
 		// follow the table order.
 		if (listTransform.Count == 0)

@@ -35,8 +35,7 @@ public class GuiStat : SingletonUi<GuiStat>
 	{
 		List<TableStat.Param> paramList = SingletonMono<TableMgr>.Instance.m_tableStat.m_list;
 
-		List<Transform> listTransform = null;
-		listTransform = m_grid.GetChildList();
+		List<Transform> listTransform = m_grid.GetChildList();
 		// Rows are built only on the first open and the scroll position is reset only then; later
 		// opens keep the previous scroll.
 		if (listTransform.Count == 0)

@@ -49,7 +49,6 @@ public class HpMgr : SingletonMono<HpMgr> {
     }
 
     GameObject preload = null;
-    GameObject gameObject = null;
     if(type == 1) {
       preload = SingletonMono<AssetBundleMgr>.Instance.Load("Gui/GuiHpPlayer", typeof(GameObject)) as GameObject;
     } else if(type == 2) {
@@ -60,7 +59,7 @@ public class HpMgr : SingletonMono<HpMgr> {
       return null;
     }
 
-    gameObject = GameObject.Instantiate(preload);
+    GameObject gameObject = GameObject.Instantiate(preload);
     
     if(gameObject == null) {
       return null;
@@ -72,8 +71,7 @@ public class HpMgr : SingletonMono<HpMgr> {
     gameObject.transform.localRotation = preload.transform.localRotation;
     gameObject.transform.localScale = preload.transform.localScale;
     
-    GuiHp hp = null;
-    hp = gameObject.GetComponent<GuiHp>();
+    GuiHp hp = gameObject.GetComponent<GuiHp>();
     if(hp != null) {
       m_hpList.Add(hp);
     }

@@ -86,8 +86,7 @@ public class Item : MonoBehaviour
 			Stop();
 
 			if(! string.IsNullOrEmpty(m_itemData.HitEffect)) {
-				TableEffect.Param eftData = null;
-				eftData = TableMgr.Instance.m_tableEffect.FindEffect(m_itemData.HitEffect);
+				TableEffect.Param eftData = TableMgr.Instance.m_tableEffect.FindEffect(m_itemData.HitEffect);
 				if(eftData != null)	EffectMgr.Instance.Play(eftData, transform.position, transform);
 			}
 

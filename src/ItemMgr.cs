@@ -39,9 +39,7 @@ public class ItemMgr : SingletonMono<ItemMgr>
 
 	public void PreLoad()
 	{
-		TableItem.Param paramData = null;
-		foreach(var item in TableMgr.Instance.m_tableItem.m_list) {
-			paramData = item;
+		foreach(TableItem.Param paramData in TableMgr.Instance.m_tableItem.m_list) {
 			if(paramData == null)	continue;
 
 			// Builds PreLoad copies per entry; zero or negative builds none.

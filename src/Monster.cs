@@ -380,7 +380,6 @@ public class Monster : Unit
         // Holds the row indices whose collider window has already closed, so a collider is not
         // switched back on later in the same attack.
         List<int> disableCollider = new List<int>();
-        disableCollider.Clear();
 
         while (m_eState == EState.Attack)
         {
@@ -656,8 +655,7 @@ public class Monster : Unit
     protected IEnumerator State_End()
     {
         // death effect
-        TableEffect.Param effectData = null;
-        effectData = SingletonMono<TableMgr>.Instance.m_tableEffect.FindEffect("Death");
+        TableEffect.Param effectData = SingletonMono<TableMgr>.Instance.m_tableEffect.FindEffect("Death");
         if (effectData != null)
         {
             SingletonMono<EffectMgr>.Instance.Play(effectData, transform.position, transform);

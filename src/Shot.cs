@@ -199,8 +199,7 @@ public class Shot : MonoBehaviour {
     
     // Effect
     if(!string.IsNullOrEmpty(m_shotData.HitEffect)) {
-      TableEffect.Param effectParam = null;
-      effectParam = SingletonMono<TableMgr>.Instance.m_tableEffect.FindEffect(m_shotData.HitEffect);
+      TableEffect.Param effectParam = SingletonMono<TableMgr>.Instance.m_tableEffect.FindEffect(m_shotData.HitEffect);
       if(effectParam != null) {
         SingletonMono<EffectMgr>.Instance.Play(effectParam, this.transform.position, this.transform);
       }

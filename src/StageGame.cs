@@ -322,7 +322,6 @@ public class StageGame : StageBase
 	void SpawnMonster()
 	{
 		List<TableMonster.Param> tableMonsterListNormal = new List<TableMonster.Param>();
-		tableMonsterListNormal.Clear();
 
 		foreach (TableMonster.Param param in SingletonMono<TableMgr>.Instance.m_tableMonster.m_list)
 		{
@@ -364,10 +363,8 @@ public class StageGame : StageBase
 		Singleton<UserDataMgr>.Instance.m_db.dungeonData.killMonster = 0;
 
 		List<TableMonster.Param> tableMonsterListNormal = new List<TableMonster.Param>();
-		tableMonsterListNormal.Clear();
 
 		List<TableMonster.Param> tableMonsterListBoss = new List<TableMonster.Param>();
-		tableMonsterListBoss.Clear();
 		
 		foreach (TableMonster.Param param in SingletonMono<TableMgr>.Instance.m_tableMonster.m_list)
 		{
