@@ -53,22 +53,22 @@ public class DamageMissMgr : SingletonMono<DamageMissMgr> {
       }
     }
 
-    GameObject gameObject = null;
+    GameObject obj = null;
     if(type == 1) {
-      gameObject = Instantiate(SingletonMono<AssetBundleMgr>.Instance.Load("Gui/GuiDamageMiss", typeof(GameObject))) as GameObject;
+      obj = Instantiate(SingletonMono<AssetBundleMgr>.Instance.Load("Gui/GuiDamageMiss", typeof(GameObject))) as GameObject;
     } else if(type == 2) {
-      gameObject = Instantiate(SingletonMono<AssetBundleMgr>.Instance.Load("Gui/GuiDamageMiss", typeof(GameObject))) as GameObject;
+      obj = Instantiate(SingletonMono<AssetBundleMgr>.Instance.Load("Gui/GuiDamageMiss", typeof(GameObject))) as GameObject;
     }
 
-    if(gameObject == null) {
+    if(obj == null) {
       return null;
     }
 
     // Deactivated before parenting so the new instance stays idle until Play turns it on.
-    gameObject.SetActive(false);
-    gameObject.transform.parent = this.gameObject.transform;
+    obj.SetActive(false);
+    obj.transform.parent = gameObject.transform;
     
-    GuiDamageCritical guiDamage = gameObject.GetComponent<GuiDamageCritical>();
+    GuiDamageCritical guiDamage = obj.GetComponent<GuiDamageCritical>();
     if(guiDamage != null) {
       m_damageList.Add(guiDamage);
     }

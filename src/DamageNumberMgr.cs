@@ -51,22 +51,22 @@ public class DamageNumberMgr : SingletonMono<DamageNumberMgr> {
       }
     }
 
-    GameObject gameObject = null;
+    GameObject obj = null;
     if(type == 1) {
       // Type 1 (player) loads GuiDamageNumber1, type 2 (monster) loads GuiDamageNumber.
-      gameObject = Instantiate(SingletonMono<AssetBundleMgr>.Instance.Load("Gui/GuiDamageNumber1", typeof(GameObject))) as GameObject;
+      obj = Instantiate(SingletonMono<AssetBundleMgr>.Instance.Load("Gui/GuiDamageNumber1", typeof(GameObject))) as GameObject;
     } else if(type == 2) {
-      gameObject = Instantiate(SingletonMono<AssetBundleMgr>.Instance.Load("Gui/GuiDamageNumber", typeof(GameObject))) as GameObject;
+      obj = Instantiate(SingletonMono<AssetBundleMgr>.Instance.Load("Gui/GuiDamageNumber", typeof(GameObject))) as GameObject;
     }
 
-    if(gameObject == null) {
+    if(obj == null) {
       return null;
     }
 
-    gameObject.SetActive(false);
-    gameObject.transform.parent = this.gameObject.transform;
+    obj.SetActive(false);
+    obj.transform.parent = gameObject.transform;
     
-    GuiDamageNumber damageNumber = gameObject.GetComponent<GuiDamageNumber>();
+    GuiDamageNumber damageNumber = obj.GetComponent<GuiDamageNumber>();
     // An instance without GuiDamageNumber is returned as null and never added, so it stays
     // unpooled in the scene.
     if(damageNumber != null) {

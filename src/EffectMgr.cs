@@ -62,18 +62,18 @@ public class EffectMgr : SingletonMono<EffectMgr> {
     if(prefab == null) {
       return null;
     }
-    GameObject gameObject = Instantiate(prefab) as GameObject;
-    if(gameObject == null) {
+    GameObject obj = Instantiate(prefab) as GameObject;
+    if(obj == null) {
       return null;
     }
     
-    Effect effect = gameObject.GetComponent<Effect>();
+    Effect effect = obj.GetComponent<Effect>();
     // If Create fails or the component is missing, the instance is destroyed instead of listed.
     if(effect != null && effect.Create(effectData)) {
-      effect.gameObject.transform.parent = this.gameObject.transform;
+      effect.gameObject.transform.parent = gameObject.transform;
       m_effectList.Add(effect);
     } else {
-      Destroy(gameObject);
+      Destroy(obj);
       return null;
     }
 
@@ -92,7 +92,7 @@ public class EffectMgr : SingletonMono<EffectMgr> {
         }
       }
     } else if(effectData.MultiType == Effect.EMultiType.Direction) {
-      StartCoroutine(PlayMulty(effectData, pos, tmOwner));
+      StartCoroutine(PlayMulti(effectData, pos, tmOwner));
     }
   }
 
@@ -116,7 +116,7 @@ public class EffectMgr : SingletonMono<EffectMgr> {
     }
   }
 
-  IEnumerator PlayMulty(TableEffect.Param effectData, Vector3 pos, Transform tmOwner) {
+  IEnumerator PlayMulti(TableEffect.Param effectData, Vector3 pos, Transform tmOwner) {
     for(int i = 0; i < effectData.Multi; i++) {
       Effect effect = this.GetPool(effectData);
       if(effect != null) {

@@ -85,8 +85,8 @@ public class GuiCostume : SingletonUi<GuiCostume>
 				UIToggle toggle = obj.GetComponent<UIToggle>();
 				if (toggle != null)
 				{
-					int UserHeroIndex = UserDataMgr.Instance.m_db.heroIndex;
-					if (hero.Index == UserHeroIndex)
+					int userHeroIndex = UserDataMgr.Instance.m_db.heroIndex;
+					if (hero.Index == userHeroIndex)
 					{
 						toggle.value = true;
 					}

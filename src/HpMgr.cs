@@ -59,19 +59,19 @@ public class HpMgr : SingletonMono<HpMgr> {
       return null;
     }
 
-    GameObject gameObject = GameObject.Instantiate(preload);
+    GameObject obj = GameObject.Instantiate(preload);
     
-    if(gameObject == null) {
+    if(obj == null) {
       return null;
     }
 
-    gameObject.SetActive(false);
-    gameObject.transform.parent = this.gameObject.transform;
+    obj.SetActive(false);
+    obj.transform.parent = gameObject.transform;
     // Parenting changes the local values, so the prefab's rotation and scale are copied back.
-    gameObject.transform.localRotation = preload.transform.localRotation;
-    gameObject.transform.localScale = preload.transform.localScale;
+    obj.transform.localRotation = preload.transform.localRotation;
+    obj.transform.localScale = preload.transform.localScale;
     
-    GuiHp hp = gameObject.GetComponent<GuiHp>();
+    GuiHp hp = obj.GetComponent<GuiHp>();
     if(hp != null) {
       m_hpList.Add(hp);
     }

@@ -75,22 +75,22 @@ public class Shot : MonoBehaviour {
     m_hp = m_shotData.Life;
   }
 
-  public void Play(Unit owner, Vector3 pos, Unit tagetUnit) {
+  public void Play(Unit owner, Vector3 pos, Unit targetUnit) {
     // A dead or finished target starts no shot, and the object stays inactive.
-    if(tagetUnit == null ||
-       tagetUnit.State == Unit.EState.Death ||
-       tagetUnit.State == Unit.EState.End) {
+    if(targetUnit == null ||
+       targetUnit.State == Unit.EState.Death ||
+       targetUnit.State == Unit.EState.End) {
       return;
     }
     
     m_owner = owner;
     m_attackName = owner.AttackName;
-    m_targetUnit = tagetUnit;
+    m_targetUnit = targetUnit;
 
     gameObject.SetActive(true);
 
     gameObject.transform.position = pos;
-    gameObject.transform.forward = (tagetUnit.Collider.transform.position - gameObject.transform.position).normalized;
+    gameObject.transform.forward = (targetUnit.Collider.transform.position - gameObject.transform.position).normalized;
 
     m_time = 0f;
 

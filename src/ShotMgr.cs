@@ -62,17 +62,17 @@ public class ShotMgr : SingletonMono<ShotMgr> {
     if(prefab == null) {
       return null;
     }
-    GameObject gameObject = Instantiate(prefab) as GameObject;
-    if(gameObject == null) {
+    GameObject obj = Instantiate(prefab) as GameObject;
+    if(obj == null) {
       return null;
     }
     
-    Shot shot = gameObject.GetComponent<Shot>();
+    Shot shot = obj.GetComponent<Shot>();
     if(shot != null && shot.Create(shotData)) {
-      shot.gameObject.transform.parent = this.gameObject.transform;
+      shot.gameObject.transform.parent = gameObject.transform;
       m_shotList.Add(shot);
     } else {
-      Destroy(gameObject);
+      Destroy(obj);
       return null;
     }
 
@@ -80,7 +80,7 @@ public class ShotMgr : SingletonMono<ShotMgr> {
   }
 
   public void Play(TableShot.Param shotData, Unit owner, Vector3 startPos, Vector3 pos) {
-    StartCoroutine(PlayMulty(shotData, owner, startPos, pos));
+    StartCoroutine(PlayMulti(shotData, owner, startPos, pos));
   }
 
   /// <summary>
@@ -92,7 +92,7 @@ public class ShotMgr : SingletonMono<ShotMgr> {
        targetUnit.State == Unit.EState.End) {
       return;
     }
-    StartCoroutine(PlayMulty(shotData, owner, startPos, targetUnit));
+    StartCoroutine(PlayMulti(shotData, owner, startPos, targetUnit));
   }
 
   public void Stop() {
@@ -115,7 +115,7 @@ public class ShotMgr : SingletonMono<ShotMgr> {
     }
   }
 
-  IEnumerator PlayMulty(TableShot.Param shotData, Unit owner, Vector3 startPos, Vector3 pos) {
+  IEnumerator PlayMulti(TableShot.Param shotData, Unit owner, Vector3 startPos, Vector3 pos) {
     Vector3 _startPos = Vector3.zero;
     Vector3 _targetPos = Vector3.zero;
     // The spawn point is randomized in a square of side RandomSpawnSize around startPos, e.g. size
@@ -142,7 +142,7 @@ public class ShotMgr : SingletonMono<ShotMgr> {
     yield return null;
   }
 
-  IEnumerator PlayMulty(TableShot.Param shotData, Unit owner, Vector3 startPos, Unit tagetUnit) {
+  IEnumerator PlayMulti(TableShot.Param shotData, Unit owner, Vector3 startPos, Unit targetUnit) {
     Vector3 _startPos = Vector3.zero;
     float randomSpawnSizeHalf = shotData.RandomSpawnSize / 2f;
     for(int i = 0; i < shotData.Multi; i++) {
@@ -153,7 +153,7 @@ public class ShotMgr : SingletonMono<ShotMgr> {
         _startPos.y = startPos.y;
         // Every shot of the volley homes on the same unit, even if it dies before a later shot
         // starts.
-        shot.Play(owner, _startPos, tagetUnit);
+        shot.Play(owner, _startPos, targetUnit);
       }
 
       if(i < shotData.Multi - 1) {

@@ -28,7 +28,7 @@ public class StageGame : StageBase
 
 	Vector3 m_cameraOffset = Vector3.zero;
 
-	EState eState;
+	EState m_eState;
 
 	/// <summary>
 	/// Each child of a spawn root becomes one spawn point, keyed by the root's position in
@@ -72,7 +72,7 @@ public class StageGame : StageBase
 			Singleton<UserDataMgr>.Instance.m_db.heroDataList.Add(data);
 		}
 
-		eState = EState.Game;
+		m_eState = EState.Game;
 
 		PreLoad();
 		Init();
@@ -131,7 +131,7 @@ public class StageGame : StageBase
 
 		// If a saved kill count already reaches MonsterSize, for example after loading mid-floor,
 		// the floor advances before spawning.
-		if (eState == EState.Game)
+		if (m_eState == EState.Game)
 		{
 			if (Singleton<UserDataMgr>.Instance.m_db.dungeonData.killMonster >= SingletonMono<TableMgr>.Instance.m_tableGame.m_list[0].MonsterSize)
 			{
@@ -425,7 +425,7 @@ public class StageGame : StageBase
 		SingletonUi<GuiMenu>.Instance.RefreshUserData();
 
 		// A boss floor ends after 5 kills, whatever MonsterSize is set to.
-		if (eState == EState.Game)
+		if (m_eState == EState.Game)
 		{
 			int monsterSize = SingletonMono<TableMgr>.Instance.m_tableGame.m_list[0].MonsterSize;
 			if (IsBossFloor())
@@ -464,7 +464,7 @@ public class StageGame : StageBase
 
 				// Switching to Next before the coroutine stops OnAllDeathMonster from respawning
 				// during the 3 second wait.
-				eState = EState.Next;
+				m_eState = EState.Next;
 
 				StartCoroutine(NextStage());
 			}
@@ -473,7 +473,7 @@ public class StageGame : StageBase
 
 	public void OnDeathPlayer()
 	{
-		eState = EState.Next;
+		m_eState = EState.Next;
 
         // Death sends the player back one floor, never below 1, and resets kill progress.
         if (Singleton<UserDataMgr>.Instance.m_db.dungeonData.floor > 1) Singleton<UserDataMgr>.Instance.m_db.dungeonData.floor--;
@@ -501,7 +501,7 @@ public class StageGame : StageBase
 		// OnFinishFadeIn_Rebirth.
 		Clear();
 
-		eState = EState.Next;
+		m_eState = EState.Next;
 		m_player.Rebirth();
 	}
 
@@ -532,7 +532,7 @@ public class StageGame : StageBase
 	/// </summary>
 	void OnFinishFadeOut()
 	{
-		eState = EState.Game;
+		m_eState = EState.Game;
 
 		if (IsBossFloor())
 		{
@@ -547,7 +547,7 @@ public class StageGame : StageBase
 
 	public void OnAllDeathMonster()
 	{
-		if (eState == EState.Game)
+		if (m_eState == EState.Game)
 		{
 			// 몬스터 스폰.
 			SpawnMonster();
