@@ -9,8 +9,6 @@ public class HpMgr : SingletonMono<HpMgr> {
   // Variables
   private List<GuiHp> m_hpList = new List<GuiHp>();
 
-  public HpMgr() : base() {}
-
   public GuiHp Play(Unit unit) {
     int type = 0;
     if(unit.GetComponent<Player>() != null) {

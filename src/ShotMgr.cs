@@ -10,8 +10,6 @@ public class ShotMgr : SingletonMono<ShotMgr> {
   // list
   private List<Shot> m_shotList = new List<Shot>();
 
-  public ShotMgr()  : base() {}
-
   // Functions
   public void AddPool(Shot shot) {
     shot.Clear();

@@ -8,10 +8,6 @@ public class SingletonMono<T> : MonoBehaviour where T : MonoBehaviour
 {
 	static T m_instance = null;
 
-	public SingletonMono()
-	{
-	}
-
 	public static T Instance
 	{
 		get
