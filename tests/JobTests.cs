@@ -1,5 +1,5 @@
-// One test per job of GAPS.md section 7, each played through the host: its scenes, screens,
-// prefabs, frame loop and taps.
+// One test per job the game offers, each played through the host: its scenes, screens, prefabs,
+// frame loop and taps.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -12,7 +12,7 @@ public class JobTests
 	static UnitManager Units { get { return SingletonMono<UnitManager>.Instance; } }
 
 	[Fact]
-	public void Job01_Start()
+	public void StartAtTitle()
 	{
 		UserData save = new UserData { heroIndex = 1 };	// language unset
 		save.optionData.bgmOn = false;
@@ -30,7 +30,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job02_EnterDungeon()
+	public void EnterDungeon()
 	{
 		Start();
 		Assert.True(Tap("BtnStart"));
@@ -57,7 +57,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job03_AutoBattleAndFloors()
+	public void AutoBattleAndFloors()
 	{
 		UserData save = Save(floor: 4, kills: 7);
 		save.userInfo.exp = 90;
@@ -93,7 +93,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job04_PlayerDeath()
+	public void PlayerDeath()
 	{
 		Start(save: Save(floor: 60, kills: 3));	// monsters there beat a new hero
 		Enter();
@@ -109,7 +109,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job05_Skills()
+	public void Skills()
 	{
 		Start(save: Save());
 		Enter();
@@ -138,7 +138,7 @@ public class JobTests
 	[Theory]
 	[InlineData(RuntimePlatform.Android, AppDef.EStore.SAMSUNG, "Korean", "4층", "스킬")]
 	[InlineData(RuntimePlatform.LinuxPlayer, AppDef.EStore.GOOGLE, "English", "4F", "Skill")]
-	public void Job06_MenuHud(RuntimePlatform platform, AppDef.EStore store, string language, string floor, string skill)
+	public void MenuHud(RuntimePlatform platform, AppDef.EStore store, string language, string floor, string skill)
 	{
 		UserData save = Save(floor: 4, kills: 2, language: language);
 		save.userInfo = new UserInfo { level = 3, exp = 150, gold = "123456", blueStone = 7, luby = 9 };
@@ -167,7 +167,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job07_SkillUpgrade()
+	public void SkillUpgrade()
 	{
 		UserData save = Save();
 		save.userInfo.gold = "1000";
@@ -192,7 +192,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job08_Equipment()
+	public void Equipment()
 	{
 		UserData save = Save();
 		save.userInfo.gold = "10000";
@@ -227,7 +227,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job09_Stats()
+	public void Stats()
 	{
 		UserData save = Save();
 		save.userInfo.blueStone = 5;
@@ -252,7 +252,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job10_Costumes()
+	public void Costumes()
 	{
 		UserData save = Save();
 		save.userInfo.luby = 100;
@@ -285,7 +285,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job11_Shop()
+	public void Shop()
 	{
 		UserData save = Save();
 		save.userInfo.luby = 20;
@@ -330,7 +330,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job12_Missions()
+	public void Missions()
 	{
 		UserData save = Save();
 		save.missionDataList.Add(new MissionData { index = 2, count = 19 });
@@ -356,7 +356,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job13_Rebirth()
+	public void Rebirth()
 	{
 		UserData save = Save(floor: 10);
 		save.userInfo.level = 5;
@@ -386,7 +386,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job14_Options()
+	public void Options()
 	{
 		Start(RuntimePlatform.Android, save: Save());
 		Enter();
@@ -432,7 +432,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job15_Coupon()
+	public void Coupon()
 	{
 		Start(language: SystemLanguage.Korean, save: Save(language: "Korean"));
 		Enter();
@@ -453,7 +453,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job16_HelpAndBossPanels()
+	public void HelpAndBossPanels()
 	{
 		Start(save: Save());
 		Enter();
@@ -471,7 +471,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job17_QuitDialog()
+	public void QuitDialog()
 	{
 		Start(save: Save());
 		Enter();
@@ -491,7 +491,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job18_SaveAcrossRuns()
+	public void SaveAcrossRuns()
 	{
 		string folder = Start();
 		string file = Path.Combine(folder, "userdata.json");
@@ -515,7 +515,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job19_BackToTitle()
+	public void BackToTitle()
 	{
 		Start(save: Save());
 		Enter();
@@ -536,7 +536,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job20_Ads()
+	public void Ads()
 	{
 		Start(free: true, save: Save());
 		Enter();
@@ -569,7 +569,7 @@ public class JobTests
 	[InlineData(RuntimePlatform.Android, AppDef.EStore.SAMSUNG, "[AndroidMgr] Init|[AndroidMgr] VersionReq|[SamsungMgr] Init", "MarketVersionReq|[AndroidPlayGameMgr]|[OneStore")]
 	[InlineData(RuntimePlatform.Android, AppDef.EStore.ONE, "[AndroidMgr] Init|[AndroidMgr] VersionReq|[OneStoreIapManager] Init|[AndroidPlayGameMgr] Login|[AndroidPlayGameMgr] PostLeaderboard 3|[AndroidPlayGameMgr] ShowLeaderboard", "[SamsungMgr]|MarketVersionReq")]
 	[InlineData(RuntimePlatform.IPhonePlayer, AppDef.EStore.GOOGLE, "[IOSIAPMgr] init|[IOSMgr] VersionName|[IOSMgr] CheckUpdate|[IOSMgr] Login|[IOSMgr] PostLeaderboard 3|[IOSMgr] ShowLeaderboard", "[Android|[SamsungMgr]")]
-	public void Job21_PlatformStartAndLeaderboards(RuntimePlatform platform, AppDef.EStore store, string expected, string absent)
+	public void PlatformStartAndLeaderboards(RuntimePlatform platform, AppDef.EStore store, string expected, string absent)
 	{
 		Start(platform, store, save: Save(floor: 3));
 		Enter();
@@ -582,7 +582,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job22_TrailFlashImageEffectsCamera()
+	public void TrailFlashImageEffectsCamera()
 	{
 		Start(save: Save());
 		Wait(0.1f);

@@ -212,7 +212,7 @@ public class RuleTests
 		Assert.Equal(0, Engine.ErrorCount);
 	}
 
-	// At RebirthFloor it is played in Job13.
+	// At RebirthFloor it is played in JobTests.Rebirth.
 	[Fact]
 	public void Rebirth_RefusedBelowRebirthFloor()
 	{
@@ -298,7 +298,7 @@ public class RuleTests
 		Assert.Equal(0, Engine.ErrorCount);
 	}
 
-	// One floor back is played in Job04.
+	// One floor back is played in JobTests.PlayerDeath.
 	[Fact]
 	public void Death_NeverBelowFloorOne()
 	{
@@ -311,7 +311,7 @@ public class RuleTests
 		Assert.Equal(0, Engine.ErrorCount);
 	}
 
-	// Korean from the system is played in Job01.
+	// Korean from the system is played in JobTests.StartAtTitle.
 	[Theory]
 	[InlineData(SystemLanguage.Japanese, "", "Japan", "タッチしてスタート")]
 	[InlineData(SystemLanguage.French, "", "English", "Touch to Start")]
