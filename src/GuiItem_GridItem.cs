@@ -51,11 +51,11 @@ public class GuiItem_GridItem : MonoBehaviour
 		}
 		else
 		{
-			ItemData	useData = Singleton<UserDataMgr>.Instance.m_db.FindItemData(m_itemData.Index-1);
-			TableEquipment.Param useParam = SingletonMono<TableMgr>.Instance.m_tableEquipment.Find(m_itemData.Index-1);
-			// useParam is dereferenced only when useData is non-null, so a missing previous table
+			ItemData	prevData = Singleton<UserDataMgr>.Instance.m_db.FindItemData(m_itemData.Index-1);
+			TableEquipment.Param prevParam = SingletonMono<TableMgr>.Instance.m_tableEquipment.Find(m_itemData.Index-1);
+			// prevParam is dereferenced only when prevData is non-null, so a missing previous table
 			// row matters only once that item has saved data.
-			if(useData != null && useData.level >= useParam.LevelMax)
+			if(prevData != null && prevData.level >= prevParam.LevelMax)
 			{
 				BtnUpEnable(true);
 			}

@@ -76,9 +76,9 @@ public class GuiMission : SingletonUi<GuiMission>
 		{
 			// Rows are matched to missions by position, so the grid order must follow the table
 			// order.
-			GuiMission_GridMission itemOption = transformList[index].GetComponent<GuiMission_GridMission>();
+			GuiMission_GridMission missionItem = transformList[index].GetComponent<GuiMission_GridMission>();
 			
-			itemOption.SetData(param);
+			missionItem.SetData(param);
 			index++;
 		}
 	}

@@ -29,28 +29,28 @@ public class GuiPlayerSkill : SingletonMono<GuiPlayerSkill>
 	//----------------------------------------
 	// Button
 	//----------------------------------------
-	public void OnButton_Skill(GameObject skillNumber)
+	public void OnButton_Skill(GameObject button)
 	{
-		//gameObject name -> skillNumber
+		//button name -> skill number
 		
 		Player	player = SingletonMono<UnitManager>.Instance.Player;
 		if(player != null)
 		{
 			// The skill number comes from the button's GameObject name, so names must stay
 			// "BtnSkill_1" to "BtnSkill_4".
-			if(skillNumber.name.Equals("BtnSkill_1"))
+			if(button.name.Equals("BtnSkill_1"))
 			{
 				player.UseSkill(1);
 			}
-			else if(skillNumber.name.Equals("BtnSkill_2"))
+			else if(button.name.Equals("BtnSkill_2"))
 			{
 				player.UseSkill(2);
 			}
-			else if(skillNumber.name.Equals("BtnSkill_3"))
+			else if(button.name.Equals("BtnSkill_3"))
 			{
 				player.UseSkill(3);
 			}
-			else if(skillNumber.name.Equals("BtnSkill_4"))
+			else if(button.name.Equals("BtnSkill_4"))
 			{
 				player.UseSkill(4);
 			}

@@ -416,8 +416,8 @@ public class GuiShop_GridItem : MonoBehaviour
 		if (m_shopData.Type == TableShop.ERewardType.Gold)
 		{
 			Singleton<UserDataMgr>.Instance.m_db.unityAdsCount++;
-			string str1 = SingletonMono<TableMgr>.Instance.m_tableText.GetText("shop_ads_count");
-			m_labelAdsCount.text = string.Format(str1,
+			string str = SingletonMono<TableMgr>.Instance.m_tableText.GetText("shop_ads_count");
+			m_labelAdsCount.text = string.Format(str,
 				Singleton<UserDataMgr>.Instance.m_db.unityAdsCount, AppDef.UNITY_ADS_TODAY_SIZE);
 			// Both ad types use the same wait time but keep separate timers.
 			Singleton<UserDataMgr>.Instance.m_db.unityAdsRemainTime = AppDef.UNITY_ADS_WAIT_TIME;
@@ -433,8 +433,8 @@ public class GuiShop_GridItem : MonoBehaviour
 		else if (m_shopData.Type == TableShop.ERewardType.Luby)
 		{
 			Singleton<UserDataMgr>.Instance.m_db.unityAdsLubyCount++;
-			string str1 = SingletonMono<TableMgr>.Instance.m_tableText.GetText("shop_ads_count");
-			m_labelAdsCount.text = string.Format(str1,
+			string str = SingletonMono<TableMgr>.Instance.m_tableText.GetText("shop_ads_count");
+			m_labelAdsCount.text = string.Format(str,
 				Singleton<UserDataMgr>.Instance.m_db.unityAdsLubyCount, AppDef.UNITY_ADS_LUBY_TODAY_SIZE);
 			Singleton<UserDataMgr>.Instance.m_db.unityAdsLubyRemainTime = AppDef.UNITY_ADS_WAIT_TIME;
 			if (Singleton<UserDataMgr>.Instance.m_db.unityAdsLubyCount >= AppDef.UNITY_ADS_LUBY_TODAY_SIZE)
